@@ -1,0 +1,9 @@
+using UnityEngine;
+using Vuforia;
+
+namespace Vuforia
+{
+    public class WordBehaviour : WordAbstractBehaviour {
+
+    }
+}

@@ -16,7 +16,7 @@ for (string line; (line = Console.ReadLine()) != null;)
 
 public static class Scene
 {
-    public static readonly string[] Models = { "SceneTarget/Model", "NoSceneTarget/Model", "WireframeTarget/Wireframe" };
+    private static readonly string[] Models = { "SceneTarget/Model", "NoSceneTarget/Model", "WireframeTarget/Wireframe" };
 
     public static void Build()
     {
@@ -35,9 +35,9 @@ public static class Scene
         CALLEMEXNoSceneControl.GetPath("NoSceneTarget/Model");
         Target("SceneTarget", CALLEMEXTrackableEventHandler.SCENEMODE.SCENE);
         Target("NoSceneTarget", CALLEMEXTrackableEventHandler.SCENEMODE.NOSCENE);
-        var wireframe = Child(Trackable("WireframeTarget"), "Wireframe");
-        wireframe.transform.parent.gameObject.AddComponent<WireframeTrackableEventHandler>();
-        wireframe.AddComponent<WireframeBehaviour>();
+        var wireframeTarget = Trackable("WireframeTarget");
+        wireframeTarget.AddComponent<WireframeTrackableEventHandler>();
+        Child(wireframeTarget, "Wireframe").AddComponent<WireframeBehaviour>();
         Settle();
     }
 
@@ -48,7 +48,7 @@ public static class Scene
         return target;
     }
 
-    // a model with its renderer, collider, animation and sound
+    // a child shown through its renderer and collider
     private static GameObject Child(GameObject parent, string name)
     {
         var child = new GameObject(name);

@@ -143,6 +143,11 @@ namespace UnityEngine
 
         public void Apply() { }
 
-        public byte[] EncodeToJPG() => SKImage.FromBitmap(pixels).Encode(SKEncodedImageFormat.Jpeg, 75).ToArray();
+        public byte[] EncodeToJPG()
+        {
+            using var image = SKImage.FromBitmap(pixels);
+            using var jpeg = image.Encode(SKEncodedImageFormat.Jpeg, 75);
+            return jpeg.ToArray();
+        }
     }
 }

@@ -110,6 +110,16 @@ public class JobTests
     }
 
     [Fact]
+    public void Job3_ShotButtonOnAScreenNarrowerThan640()
+    {
+        Engine.Reset();
+        Screen.SetResolution(480, 800, true);
+        new GameObject("ARCamera").AddComponent<CALLEMEXFocusMode>();
+        Scene.Settle();
+        Assert.Contains("截屏了一张图片", Log(() => Scene.Do("tap 427 52")));
+    }
+
+    [Fact]
     public void Job5And6_BackAndQuitCallTheApp()
     {
         var output = Run("tap 82 82\nkey Escape\nkey Menu\n");

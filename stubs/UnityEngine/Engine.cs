@@ -127,6 +127,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public static int RoundToInt(float f) => (int)Math.Round(f);
+        public static int Max(int a, int b) => Math.Max(a, b);
     }
 
     public class WaitForEndOfFrame { }

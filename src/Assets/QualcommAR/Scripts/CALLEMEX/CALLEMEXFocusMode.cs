@@ -57,7 +57,7 @@ public class CALLEMEXFocusMode : MonoBehaviour {
 
 	void Start () {
         Debug.Log("focus mode");
-        rate = Screen.width/640;
+        rate = Mathf.Max(1, Screen.width/640);
         if(Screen.width == 1125)
         {
             qmpHeight = 95;

@@ -57,7 +57,7 @@ public class CALLEMEXOffScreenManage : MonoBehaviour {
             if (mySource != null && myClip != null)
             {
                 mySource.clip = myClip;
-                mySource.audio.Play();
+                mySource.Play();
             }           
           	
             Animation[] anims = go.GetComponents<Animation>();
@@ -80,7 +80,7 @@ public class CALLEMEXOffScreenManage : MonoBehaviour {
         {
             if (mySource != null)
             {
-                mySource.audio.Stop();
+                mySource.Stop();
             }
             Animation[] anims = go.GetComponents<Animation>();
 

@@ -70,7 +70,7 @@ public class CALLEMEXFocusMode : MonoBehaviour {
         shotPressed = false;
         sharePressed = false;
         anti_shake = false;
-        rect = new Rect(Screen.width * 0, Screen.height * 0, Screen.width, Screen.height);
+        rect = new Rect(0, 0, Screen.width, Screen.height);
         screenShot = new Texture2D((int)rect.width, (int)rect.height,TextureFormat.RGB24, false);
 
         width = Screen.width * rate * 50 / 320;
@@ -78,7 +78,7 @@ public class CALLEMEXFocusMode : MonoBehaviour {
 		widthX = Screen.width-interval-width;
 		HeightY = width * 0.8f;
 		heightY1 = Screen.height * 0.6f;
-		heightY2 = heightY1 + interval + (width * 0.8f);
+		heightY2 = heightY1 + interval + HeightY;
     }
 
     void TrigerFocus()
@@ -93,7 +93,7 @@ public class CALLEMEXFocusMode : MonoBehaviour {
         if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.Menu)) {
 
 
-            StartCoroutine(sendOrderToAndroid(1, "quit"));
+            StartCoroutine(sendOrderToAndroid(CALLEMEXOffScreenGlobal.MESSAGE_QUIT, "quit"));
         }
     }
 

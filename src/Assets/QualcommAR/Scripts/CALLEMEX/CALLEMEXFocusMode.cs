@@ -93,7 +93,7 @@ public class CALLEMEXFocusMode : MonoBehaviour {
         if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.Menu)) {
 
 
-            StartCoroutine(sendOrderToAndroid(CALLEMEXOffScreenGlobal.MESSAGE_QUIT, "quit"));
+            StartCoroutine(sendOrderToIOS(CALLEMEXOffScreenGlobal.MESSAGE_QUIT, "quit"));
         }
     }
 
@@ -205,7 +205,7 @@ public class CALLEMEXFocusMode : MonoBehaviour {
         sharePressed = false;
     }
     
-	IEnumerator sendOrderToAndroid(int orderId, string msg)
+	IEnumerator sendOrderToIOS(int orderId, string msg)
 	{
 		yield return null;
 
@@ -218,7 +218,7 @@ public class CALLEMEXFocusMode : MonoBehaviour {
         VuforiaAbstractBehaviour vuforiaBehaviour = VuforiaBehaviour.Instance;
         if (vuforiaBehaviour)
         {
-            vuforiaBehaviour.RegisterVuforiaInitializedCallback(started);
+            vuforiaBehaviour.RegisterVuforiaInitializedCallback(OnVuforiaInitialized);
             vuforiaBehaviour.RegisterVuforiaStartedCallback(EnableContinuousAutoFocus);
             vuforiaBehaviour.RegisterOnPauseCallback(OnPause);
         }
@@ -230,7 +230,7 @@ public class CALLEMEXFocusMode : MonoBehaviour {
         VuforiaAbstractBehaviour vuforiaBehaviour = VuforiaBehaviour.Instance;
         if (vuforiaBehaviour)
         {
-            vuforiaBehaviour.UnregisterVuforiaInitializedCallback(started);
+            vuforiaBehaviour.UnregisterVuforiaInitializedCallback(OnVuforiaInitialized);
             vuforiaBehaviour.UnregisterVuforiaStartedCallback(EnableContinuousAutoFocus);
             vuforiaBehaviour.UnregisterOnPauseCallback(OnPause);
         }
@@ -261,7 +261,7 @@ public class CALLEMEXFocusMode : MonoBehaviour {
             CameraDevice.Instance.SetFocusMode(CameraDevice.FocusMode.FOCUS_MODE_CONTINUOUSAUTO);
         }
     }
-    void started()
+    void OnVuforiaInitialized()
     {
 
         unityInitialize();

@@ -14,8 +14,8 @@ public class CALLEMEXNoSceneControl : MonoBehaviour {
     }
     void Awake()
     {
-        m_fScaleWidth = (float)Screen.width / m_fScreenWidth;
-        m_fScaleHeight = (float)Screen.height / m_fScreenHeight;
+        m_fScaleWidth = Screen.width / m_fScreenWidth;
+        m_fScaleHeight = Screen.height / m_fScreenHeight;
 
     }
 
@@ -28,15 +28,15 @@ public class CALLEMEXNoSceneControl : MonoBehaviour {
 
         if (GUI.RepeatButton(new Rect(Screen.width - 10 - 150 * m_fScaleWidth, Screen.height - 10 - 240 * m_fScaleHeight, 100 * m_fScaleWidth, 80 * m_fScaleHeight), "行走", buttonStyle1))
         {
-            RandomAction();
+            PlayAction();
         }
         if (GUI.RepeatButton(new Rect(Screen.width - 10 - 150 * m_fScaleWidth, Screen.height - 10 - 80 * m_fScaleHeight, 100 * m_fScaleWidth, 80 * m_fScaleHeight), "停止", buttonStyle1))
         {
-            RandomActionStop();
+            StopAction();
         }
     }
 
-    void RandomAction()
+    void PlayAction()
     {
 
          gObject  = GameObject.Find(path);
@@ -51,7 +51,7 @@ public class CALLEMEXNoSceneControl : MonoBehaviour {
 
     }
 
-    void RandomActionStop()
+    void StopAction()
     {
         gObject = GameObject.Find(path);
         

@@ -5,7 +5,7 @@ public class CALLEMEXMyRotate : MonoBehaviour
 
     Touch oldTouch1;
     Touch oldTouch2;
-    Vector3 angel;
+    Vector3 angle;
     // Update is called once per frame
     void Update()
     {
@@ -21,9 +21,9 @@ public class CALLEMEXMyRotate : MonoBehaviour
                 {
                     Vector2 deltadis = newTouch1.deltaPosition;
 
-                    angel = Vector3.down * deltadis.x;
+                    angle = Vector3.down * deltadis.x;
                     
-                    transform.Rotate(angel, Space.Self);
+                    transform.Rotate(angle, Space.Self);
                 }
             }
             else
@@ -51,7 +51,7 @@ public class CALLEMEXMyRotate : MonoBehaviour
               
                 //放大因子， 一个像素按 0.01倍来算(100可调整)
                 float scaleFactor = offset / 100f;
-                float MAX = 0.3f;
+                float MIN = 0.3f;
              
               
                 //在当前缩放的基础上进行缩放
@@ -59,7 +59,7 @@ public class CALLEMEXMyRotate : MonoBehaviour
               
                 Vector3 scale = new Vector3(localScale.x + scaleFactor, localScale.y + scaleFactor, localScale.z + scaleFactor);
          
-                if ((scale.x > MAX) && (scale.y > MAX) && (scale.z > MAX))
+                if ((scale.x > MIN) && (scale.y > MIN) && (scale.z > MIN))
                 {
                     transform.localScale = scale;
                 }

@@ -33,7 +33,7 @@ public class CALLEMEXTrackableEventHandler : MonoBehaviour, ITrackableEventHandl
         CALLEMEXConfig callemexConfig = arCamera.GetComponent<CALLEMEXConfig>();
         if (callemexConfig != null)
         {
-            offScreen = arCamera.GetComponent<CALLEMEXConfig>().isOffScreen();
+            offScreen = callemexConfig.isOffScreen();
             
         }
         

@@ -7,10 +7,10 @@ using UnityEngine;
 using Vuforia;
 using Xunit;
 
-// One test a job of ../shared/jobs.md through the example's scene, then the rules the jobs rest on.
-public class JobTests
+// Each thing the app does, tried through the example's scene, then the rules it rests on.
+public class SceneTests
 {
-    public JobTests()
+    public SceneTests()
     {
         CALLEMEXOffScreenGlobal.noSceneGUI = false;
         CALLEMEXOffScreenGlobal.noScenePlay = CALLEMEXOffScreenGlobal.NOSCENEACTION.NOACTION;
@@ -46,7 +46,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job1_ModelPlaysOnItsCardAndStopsWhenLost()
+    public void ModelPlaysOnItsCardAndStopsWhenLost()
     {
         Assert.False(Shown("SceneTarget/Model"));
         Scene.Do("found SceneTarget");
@@ -59,7 +59,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job1_ModelWithoutAudioClipAnimatesSilently()
+    public void ModelWithoutAudioClipAnimatesSilently()
     {
         Model().GetComponent<CALLEMEXOffScreenManage>().myClip = null;
         Scene.Do("found SceneTarget");
@@ -68,7 +68,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job2_NoSceneModelWaitsForWalkAndStop()
+    public void NoSceneModelWaitsForWalkAndStop()
     {
         Scene.Do("found NoSceneTarget");
         Assert.True(Shown("NoSceneTarget/Model"));
@@ -85,7 +85,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job2_WalkWhileNoNoSceneCardIsFoundDoesNothing()
+    public void WalkWhileNoNoSceneCardIsFoundDoesNothing()
     {
         Scene.Do("found SceneTarget");
         Scene.Do("tap 668 847");
@@ -98,7 +98,7 @@ public class JobTests
     [Theory]
     [InlineData("tap 668 82", "notifyPhotos")]
     [InlineData("tap 527 82", "getUnityTargetShare")]
-    public void Job3And4_ScreenIsCapturedIntoAJpegHandedToTheApp(string tap, string call)
+    public void ScreenIsCapturedIntoAJpegHandedToTheApp(string tap, string call)
     {
         var output = Run(tap + "\n");
         var path = Regex.Match(output, $@"ios: {call}\((.+)\)").Groups[1].Value;
@@ -110,7 +110,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job3_ShotButtonOnAScreenNarrowerThan640()
+    public void ShotButtonOnAScreenNarrowerThan640()
     {
         Engine.Reset();
         Screen.SetResolution(480, 800, true);
@@ -120,7 +120,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job5And6_BackAndQuitCallTheApp()
+    public void BackAndQuitCallTheApp()
     {
         var output = Run("tap 82 82\nkey Escape\nkey Menu\n");
         Assert.Contains("ios: backIOS()", output);
@@ -128,7 +128,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job7_CameraStartsWithContinuousAutoFocusAgainAfterPause()
+    public void CameraStartsWithContinuousAutoFocusAgainAfterPause()
     {
         var output = Run("pause\nresume\n").Split("> ");
         Assert.Contains("ios: unityInitialize()", output[0]);
@@ -138,7 +138,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job7_SceneWithoutVuforiaStartsWithoutCallbacks()
+    public void SceneWithoutVuforiaStartsWithoutCallbacks()
     {
         Engine.Reset();
         new GameObject("ARCamera").AddComponent<CALLEMEXFocusMode>();
@@ -146,7 +146,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job8_MessagesFromTheApp()
+    public void MessagesFromTheApp()
     {
         Scene.Do("send ARCamera CloseCameraDevice");
         Assert.False(CameraDevice.Instance.Started || CameraDevice.Instance.Initialized);
@@ -161,7 +161,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job9_DragRotatesAndPinchScales()
+    public void DragRotatesAndPinchScales()
     {
         Scene.Do("drag 30");
         Assert.Equal(-30, Model().transform.localEulerAngles.y);
@@ -171,7 +171,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job9_PinchFloorTapCountAndFirstTwoFingerFrame()
+    public void PinchFloorTapCountAndFirstTwoFingerFrame()
     {
         Scene.Do("pinch 100 30");
         Assert.Equal(1f, Model().transform.localScale.y);
@@ -185,7 +185,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10_WalkAndStopByPath()
+    public void WalkAndStopByPath()
     {
         Scene.Do("tap 636 1116");
         Assert.True(Playing("NoSceneTarget/Model"));
@@ -198,7 +198,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_WireframeTarget()
+    public void WireframeTargetShowsAndHidesItsWireframe()
     {
         Assert.Contains("Trackable WireframeTarget found", Log(() => Scene.Do("found WireframeTarget")));
         Assert.True(Shown("WireframeTarget/Wireframe") && Model("WireframeTarget/Wireframe").GetComponent<WireframeBehaviour>().enabled);
